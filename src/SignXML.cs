@@ -50,7 +50,7 @@ public class SignXML
         // The verifier rejects a file with two Signature elements, so earlier signatures are taken
         // out of the template before a new one is added.
         XmlNodeList nodeList = xmlDoc.GetElementsByTagName("Signature");
-        for (int i = 0; i < nodeList.Count; i++)
+        for (int i = nodeList.Count - 1; i >= 0; i--)
         {
             nodeList[i].ParentNode.RemoveChild(nodeList[i]);
         }

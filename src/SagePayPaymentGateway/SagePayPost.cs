@@ -30,11 +30,11 @@ namespace SagePayPaymentGateway
         {
             return strVendorName +
                 "-" + VB.Strings.Right("" + VB.DateAndTime.DatePart("yyyy", VB.DateAndTime.Now), 2) +
-                "" + VB.Strings.Right("00" + VB.DateAndTime.DatePart("m", VB.DateAndTime.Now), 2) +
-                "" + VB.Strings.Right("00" + VB.DateAndTime.DatePart("d", VB.DateAndTime.Now), 2) +
-                "" + VB.Strings.Right("00" + VB.DateAndTime.DatePart("h", VB.DateAndTime.Now), 2) +
-                "" + VB.Strings.Right("00" + VB.DateAndTime.DatePart("n", VB.DateAndTime.Now), 2) +
-                "" + VB.Strings.Right("00" + VB.DateAndTime.DatePart("s", VB.DateAndTime.Now), 2) +
+                VB.Strings.Right("00" + VB.DateAndTime.DatePart("m", VB.DateAndTime.Now), 2) +
+                VB.Strings.Right("00" + VB.DateAndTime.DatePart("d", VB.DateAndTime.Now), 2) +
+                VB.Strings.Right("00" + VB.DateAndTime.DatePart("h", VB.DateAndTime.Now), 2) +
+                VB.Strings.Right("00" + VB.DateAndTime.DatePart("n", VB.DateAndTime.Now), 2) +
+                VB.Strings.Right("00" + VB.DateAndTime.DatePart("s", VB.DateAndTime.Now), 2) +
                 "-" + Convert.ToString(Math.Round(VB.VBMath.Rnd() * 100000f)) +
                 "-" + SiteID;
         }
